@@ -1,0 +1,25 @@
+// Stand-in for the LitDev extension's LDFile, which no registry serves: only the member that
+// src/_SmallBasicProgram.cs calls, written from that caller.
+namespace LitDev
+{
+    public static class LDFile
+    {
+        /// <summary>
+        /// Moves a file; "SUCCESS", or "FAILED" with File.LastError set.
+        /// </summary>
+        public static Microsoft.SmallBasic.Library.Primitive RenameFile(Microsoft.SmallBasic.Library.Primitive fromPath, Microsoft.SmallBasic.Library.Primitive toPath)
+        {
+            Microsoft.SmallBasic.Library.File.LastError = "";
+            try
+            {
+                System.IO.File.Move(Microsoft.SmallBasic.Library.File.ToLocalPath(fromPath), Microsoft.SmallBasic.Library.File.ToLocalPath(toPath));
+                return "SUCCESS";
+            }
+            catch (System.Exception exception)
+            {
+                Microsoft.SmallBasic.Library.File.LastError = exception.Message;
+                return "FAILED";
+            }
+        }
+    }
+}
