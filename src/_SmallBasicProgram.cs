@@ -677,14 +677,11 @@ internal sealed class _SmallBasicProgram
     }
 
     /// <summary>
-    /// Sets ret to 1 when the text after the last dot in p1 equals p2, and to 0 when there is no
-    /// dot or no match. Example: "a.b.JPG" gives "JPG".
+    /// Sets ret to 1 when the text after the last dot in p1, in lower case, equals p2, and to 0
+    /// when there is no dot or no match. Example: "a.b.JPG" gives "jpg".
     /// </summary>
     internal static void extcomp()
     {
-        // The lowered result is discarded, so the comparison is case-sensitive against the
-        // settings entry.
-        Microsoft.SmallBasic.Library.Text.ConvertToLowerCase(p1);
         l = Microsoft.SmallBasic.Library.Text.GetLength(p1);
         p = (Microsoft.SmallBasic.Library.Primitive)0d;
         k = (Microsoft.SmallBasic.Library.Primitive)1d;
@@ -703,7 +700,7 @@ internal sealed class _SmallBasicProgram
         {
             ret = (Microsoft.SmallBasic.Library.Primitive)0d;
         }
-        else if (Microsoft.SmallBasic.Library.Primitive.ConvertToBoolean(Microsoft.SmallBasic.Library.Text.GetSubTextToEnd(p1, p + (Microsoft.SmallBasic.Library.Primitive)1d) == p2))
+        else if (Microsoft.SmallBasic.Library.Primitive.ConvertToBoolean(Microsoft.SmallBasic.Library.Text.ConvertToLowerCase(Microsoft.SmallBasic.Library.Text.GetSubTextToEnd(p1, p + (Microsoft.SmallBasic.Library.Primitive)1d)) == p2))
         {
             ret = (Microsoft.SmallBasic.Library.Primitive)1d;
         }

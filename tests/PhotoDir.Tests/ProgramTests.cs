@@ -76,15 +76,16 @@ public sealed class ProgramTests : System.IDisposable
     public void SortsFolderGivenAsArgument()
     {
         string photos = Folder("photos", new[] { "extensions:", "jpg", "mp4", "dateformats:", "yyyymmdd", "IMG_yyyymmdd", "." },
-            "20210508/old.jpg", "IMG_20210508_1.jpg", "20210509_120000.mp4",
+            "20210508/old.jpg", "IMG_20210508_1.jpg", "20210509_120000.mp4", "IMG_20210510_1.JPG",
             "IMG_20210510_1.png", "IMG_19990508.jpg", "IMG_20211308.jpg");
 
         string output = Run(app, "Y\n", photos);
 
-        Xunit.Assert.Contains("Файлов обработано - 2.", output);
+        Xunit.Assert.Contains("Файлов обработано - 3.", output);
         Xunit.Assert.True(System.IO.File.Exists(System.IO.Path.Combine(photos, "20210508", "IMG_20210508_1.jpg")));
         Xunit.Assert.True(System.IO.File.Exists(System.IO.Path.Combine(photos, "20210509", "20210509_120000.mp4")));
-        Xunit.Assert.Equal(new[] { "20210508", "20210509" }, System.Linq.Enumerable.Order(System.Linq.Enumerable.Select(System.IO.Directory.GetDirectories(photos), System.IO.Path.GetFileName)));
+        Xunit.Assert.True(System.IO.File.Exists(System.IO.Path.Combine(photos, "20210510", "IMG_20210510_1.JPG")));
+        Xunit.Assert.Equal(new[] { "20210508", "20210509", "20210510" }, System.Linq.Enumerable.Order(System.Linq.Enumerable.Select(System.IO.Directory.GetDirectories(photos), System.IO.Path.GetFileName)));
         foreach (string stays in new[] { "IMG_20210510_1.png", "IMG_19990508.jpg", "IMG_20211308.jpg" })
         {
             Xunit.Assert.True(System.IO.File.Exists(System.IO.Path.Combine(photos, stays)), stays);
