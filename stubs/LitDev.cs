@@ -9,17 +9,7 @@ namespace LitDev
         /// </summary>
         public static Microsoft.SmallBasic.Library.Primitive RenameFile(Microsoft.SmallBasic.Library.Primitive fromPath, Microsoft.SmallBasic.Library.Primitive toPath)
         {
-            Microsoft.SmallBasic.Library.File.LastError = "";
-            try
-            {
-                System.IO.File.Move(Microsoft.SmallBasic.Library.File.ToLocalPath(fromPath), Microsoft.SmallBasic.Library.File.ToLocalPath(toPath));
-                return "SUCCESS";
-            }
-            catch (System.Exception exception)
-            {
-                Microsoft.SmallBasic.Library.File.LastError = exception.Message;
-                return "FAILED";
-            }
+            return Microsoft.SmallBasic.Library.File.Attempt(() => System.IO.File.Move(Microsoft.SmallBasic.Library.File.ToLocalPath(fromPath), Microsoft.SmallBasic.Library.File.ToLocalPath(toPath)));
         }
     }
 }

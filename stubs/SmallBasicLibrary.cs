@@ -301,7 +301,7 @@ namespace Microsoft.SmallBasic.Library
 
     public static class File
     {
-        public static Primitive LastError { get; internal set; }
+        public static Primitive LastError { get; private set; }
 
         internal static string ToLocalPath(Primitive path)
         {
@@ -365,12 +365,29 @@ namespace Microsoft.SmallBasic.Library
             }
         }
 
-        public static Primitive WriteLine(Primitive filePath, Primitive lineNumber, Primitive contents)
+        /// <summary>
+        /// Runs a file operation; "SUCCESS", or "FAILED" with LastError set to what went wrong.
+        /// </summary>
+        internal static Primitive Attempt(System.Action operation)
         {
             LastError = "";
+            try
+            {
+                operation();
+                return "SUCCESS";
+            }
+            catch (System.Exception exception)
+            {
+                LastError = exception.Message;
+                return "FAILED";
+            }
+        }
+
+        public static Primitive WriteLine(Primitive filePath, Primitive lineNumber, Primitive contents)
+        {
             string path = ToLocalPath(filePath);
             int line = (int)lineNumber.Number;
-            try
+            return Attempt(() =>
             {
                 System.Collections.Generic.List<string> lines = new System.Collections.Generic.List<string>();
                 if (System.IO.File.Exists(path))
@@ -383,28 +400,12 @@ namespace Microsoft.SmallBasic.Library
                 }
                 lines[line - 1] = contents.ToString();
                 System.IO.File.WriteAllLines(path, lines);
-                return "SUCCESS";
-            }
-            catch (System.Exception exception)
-            {
-                LastError = exception.Message;
-                return "FAILED";
-            }
+            });
         }
 
         public static Primitive CreateDirectory(Primitive directoryPath)
         {
-            LastError = "";
-            try
-            {
-                System.IO.Directory.CreateDirectory(ToLocalPath(directoryPath));
-                return "SUCCESS";
-            }
-            catch (System.Exception exception)
-            {
-                LastError = exception.Message;
-                return "FAILED";
-            }
+            return Attempt(() => System.IO.Directory.CreateDirectory(ToLocalPath(directoryPath)));
         }
     }
 
