@@ -319,6 +319,9 @@ internal sealed class _SmallBasicProgram
                                 // Marks that this pass changed the folder, which forces a rescan
                                 // in the outer loop.
                                 opfl = (Microsoft.SmallBasic.Library.Primitive)1d;
+                                p1 = (Microsoft.SmallBasic.Library.Primitive)100d * nnf / nfils;
+                                p2 = progressy;
+                                progressbar();
                                 break;
                             }
                             i = i + (Microsoft.SmallBasic.Library.Primitive)1d;
