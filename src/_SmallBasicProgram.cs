@@ -228,8 +228,7 @@ internal sealed class _SmallBasicProgram
                     // backslash leaves the bare file name, which the extension and date matchers
                     // need. Example: path "C:\Photos\" (10 chars) and "C:\Photos\IMG_20210508.jpg"
                     // give "IMG_20210508.jpg" from position 11.
-                    fils = Microsoft.SmallBasic.Library.Primitive.SetArrayValue(Microsoft.SmallBasic.Library.Text.GetSubTextToEnd(Microsoft.SmallBasic.Library.Primitive.GetArrayValue(fils, fi), Microsoft.SmallBasic.Library.Text.GetLength(path)
-+1d), fils, fi);
+                    fils = Microsoft.SmallBasic.Library.Primitive.SetArrayValue(Microsoft.SmallBasic.Library.Text.GetSubTextToEnd(Microsoft.SmallBasic.Library.Primitive.GetArrayValue(fils, fi), Microsoft.SmallBasic.Library.Text.GetLength(path) + 1d), fils, fi);
                     p1 = Microsoft.SmallBasic.Library.Primitive.GetArrayValue(fils, fi);
                     i = (Microsoft.SmallBasic.Library.Primitive)1d;
                     while (Microsoft.SmallBasic.Library.Primitive.ConvertToBoolean(i <= Microsoft.SmallBasic.Library.Array.GetItemCount(ext)))
@@ -280,8 +279,7 @@ internal sealed class _SmallBasicProgram
                         {
                             // Directory entries are full paths too; stripping the folder prefix
                             // gives the bare subfolder name to compare with the derived date.
-                            if (Microsoft.SmallBasic.Library.Primitive.ConvertToBoolean(ret == Microsoft.SmallBasic.Library.Text.GetSubTextToEnd(Microsoft.SmallBasic.Library.Primitive.GetArrayValue(dirs, i), Microsoft.SmallBasic.Library.Text.GetLength(path)
-+1d)))
+                            if (Microsoft.SmallBasic.Library.Primitive.ConvertToBoolean(ret == Microsoft.SmallBasic.Library.Text.GetSubTextToEnd(Microsoft.SmallBasic.Library.Primitive.GetArrayValue(dirs, i), Microsoft.SmallBasic.Library.Text.GetLength(path) + 1d)))
                             {
                                 p1 = Microsoft.SmallBasic.Library.Primitive.GetArrayValue(fils, fi);
                                 p2 = Microsoft.SmallBasic.Library.Primitive.GetArrayValue(dirs, i);
@@ -303,8 +301,7 @@ internal sealed class _SmallBasicProgram
                                 // while fnnn keeps the bare name used to build the destination
                                 // path.
                                 fils = Microsoft.SmallBasic.Library.Primitive.SetArrayValue(path + Microsoft.SmallBasic.Library.Primitive.GetArrayValue(fils, fi), fils, fi);
-                                e = LitDev.LDFile.RenameFile(Microsoft.SmallBasic.Library.Primitive.GetArrayValue(fils, fi), Microsoft.SmallBasic.Library.Primitive.GetArrayValue(dirs, i)
-                + ((Microsoft.SmallBasic.Library.Primitive)"\\" + fnnn));
+                                e = LitDev.LDFile.RenameFile(Microsoft.SmallBasic.Library.Primitive.GetArrayValue(fils, fi), Microsoft.SmallBasic.Library.Primitive.GetArrayValue(dirs, i) + ((Microsoft.SmallBasic.Library.Primitive)"\\" + fnnn));
                                 if (Microsoft.SmallBasic.Library.Primitive.ConvertToBoolean(e == (Microsoft.SmallBasic.Library.Primitive)"FAILED"))
                                 {
                                     p1 = Microsoft.SmallBasic.Library.Primitive.GetArrayValue(dirs, i);
@@ -572,8 +569,7 @@ internal sealed class _SmallBasicProgram
     /// </summary>
     internal static void isdig()
     {
-        if (Microsoft.SmallBasic.Library.Primitive.ConvertToBoolean(Microsoft.SmallBasic.Library.Primitive.op_Or(Microsoft.SmallBasic.Library.Primitive.op_Or(Microsoft.SmallBasic.Library.Primitive.op_Or(Microsoft.SmallBasic.Library.Primitive.op_Or(Microsoft.SmallBasic.Library.Primitive.op_Or(Microsoft.SmallBasic.Library.Primitive.op_Or(Microsoft.SmallBasic.Library.Primitive.op_Or(Microsoft.SmallBasic.Library.Primitive.op_Or(Microsoft.SmallBasic.Library.Primitive.op_Or(p1 == (Microsoft.SmallBasic.Library.Primitive)"0", p1 == (Microsoft.SmallBasic.Library.Primitive)"1"), p1
-== (Microsoft.SmallBasic.Library.Primitive)"2"), p1 == (Microsoft.SmallBasic.Library.Primitive)"3"), p1 == (Microsoft.SmallBasic.Library.Primitive)"4"), p1 == (Microsoft.SmallBasic.Library.Primitive)"5"), p1 == (Microsoft.SmallBasic.Library.Primitive)"6"), p1 == (Microsoft.SmallBasic.Library.Primitive)"7"), p1 == (Microsoft.SmallBasic.Library.Primitive)"8"), p1 == (Microsoft.SmallBasic.Library.Primitive)"9")))
+        if (Microsoft.SmallBasic.Library.Primitive.ConvertToBoolean(Microsoft.SmallBasic.Library.Primitive.op_Or(Microsoft.SmallBasic.Library.Primitive.op_Or(Microsoft.SmallBasic.Library.Primitive.op_Or(Microsoft.SmallBasic.Library.Primitive.op_Or(Microsoft.SmallBasic.Library.Primitive.op_Or(Microsoft.SmallBasic.Library.Primitive.op_Or(Microsoft.SmallBasic.Library.Primitive.op_Or(Microsoft.SmallBasic.Library.Primitive.op_Or(Microsoft.SmallBasic.Library.Primitive.op_Or(p1 == (Microsoft.SmallBasic.Library.Primitive)"0", p1 == (Microsoft.SmallBasic.Library.Primitive)"1"), p1 == (Microsoft.SmallBasic.Library.Primitive)"2"), p1 == (Microsoft.SmallBasic.Library.Primitive)"3"), p1 == (Microsoft.SmallBasic.Library.Primitive)"4"), p1 == (Microsoft.SmallBasic.Library.Primitive)"5"), p1 == (Microsoft.SmallBasic.Library.Primitive)"6"), p1 == (Microsoft.SmallBasic.Library.Primitive)"7"), p1 == (Microsoft.SmallBasic.Library.Primitive)"8"), p1 == (Microsoft.SmallBasic.Library.Primitive)"9")))
         {
             ret = (Microsoft.SmallBasic.Library.Primitive)1d;
         }
@@ -841,8 +837,7 @@ internal sealed class _SmallBasicProgram
         myi = (Microsoft.SmallBasic.Library.Primitive)1d;
         while (Microsoft.SmallBasic.Library.Primitive.ConvertToBoolean(myi <= Microsoft.SmallBasic.Library.Array.GetItemCount(myfils)))
         {
-            if (Microsoft.SmallBasic.Library.Primitive.ConvertToBoolean(p1 == Microsoft.SmallBasic.Library.Text.GetSubTextToEnd(Microsoft.SmallBasic.Library.Primitive.GetArrayValue(myfils, myi), Microsoft.SmallBasic.Library.Text.GetLength(p2)
-+1d)))
+            if (Microsoft.SmallBasic.Library.Primitive.ConvertToBoolean(p1 == Microsoft.SmallBasic.Library.Text.GetSubTextToEnd(Microsoft.SmallBasic.Library.Primitive.GetArrayValue(myfils, myi), Microsoft.SmallBasic.Library.Text.GetLength(p2) + 1d)))
             {
                 ret = (Microsoft.SmallBasic.Library.Primitive)1d;
             }
