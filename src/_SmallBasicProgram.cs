@@ -187,7 +187,7 @@ internal sealed class _SmallBasicProgram
         // nfils is fixed at the start and serves as the denominator for progress; files added to
         // the folder while the program runs are not counted in it.
         nfils = Microsoft.SmallBasic.Library.Array.GetItemCount(fils);
-        Microsoft.SmallBasic.Library.TextWindow.WriteLine((Microsoft.SmallBasic.Library.Primitive)"Количество файлов - " + nfils + ((Microsoft.SmallBasic.Library.Primitive)"."));
+        Microsoft.SmallBasic.Library.TextWindow.WriteLine((Microsoft.SmallBasic.Library.Primitive)"Количество файлов - " + nfils + (Microsoft.SmallBasic.Library.Primitive)".");
         // The progress bar is drawn one line below the file-count message and later cleared on the
         // same row.
         progressy = Microsoft.SmallBasic.Library.TextWindow.CursorTop + (Microsoft.SmallBasic.Library.Primitive)1d;
@@ -372,7 +372,7 @@ internal sealed class _SmallBasicProgram
         p2 = progressy;
         clearpb();
 
-        Microsoft.SmallBasic.Library.TextWindow.WriteLine((Microsoft.SmallBasic.Library.Primitive)"Файлов обработано - " + nnf + ((Microsoft.SmallBasic.Library.Primitive)"."));
+        Microsoft.SmallBasic.Library.TextWindow.WriteLine((Microsoft.SmallBasic.Library.Primitive)"Файлов обработано - " + nnf + (Microsoft.SmallBasic.Library.Primitive)".");
         Microsoft.SmallBasic.Library.TextWindow.WriteLine((Microsoft.SmallBasic.Library.Primitive)"");
         Microsoft.SmallBasic.Library.TextWindow.WriteLine((Microsoft.SmallBasic.Library.Primitive)"Работа программы успешно завершена.");
         Microsoft.SmallBasic.Library.TextWindow.Write((Microsoft.SmallBasic.Library.Primitive)"Нажмите любую клавишу для продолжения... / ");
@@ -400,7 +400,7 @@ internal sealed class _SmallBasicProgram
 
         }
         Microsoft.SmallBasic.Library.TextWindow.ForegroundColor = (Microsoft.SmallBasic.Library.Primitive)"darkred";
-        Microsoft.SmallBasic.Library.TextWindow.WriteLine((Microsoft.SmallBasic.Library.Primitive)"*** " + p4 + ((Microsoft.SmallBasic.Library.Primitive)" ***"));
+        Microsoft.SmallBasic.Library.TextWindow.WriteLine((Microsoft.SmallBasic.Library.Primitive)"*** " + p4 + (Microsoft.SmallBasic.Library.Primitive)" ***");
         Microsoft.SmallBasic.Library.TextWindow.ForegroundColor = (Microsoft.SmallBasic.Library.Primitive)"black";
         if (Microsoft.SmallBasic.Library.Primitive.ConvertToBoolean(p3 != (Microsoft.SmallBasic.Library.Primitive)""))
         {
@@ -656,7 +656,7 @@ internal sealed class _SmallBasicProgram
             isdig();
             if (Microsoft.SmallBasic.Library.Primitive.ConvertToBoolean(ret == (Microsoft.SmallBasic.Library.Primitive)0d))
             {
-                p3 = (Microsoft.SmallBasic.Library.Primitive)"Преобразование символа " + (p1 + ((Microsoft.SmallBasic.Library.Primitive)" в число"));
+                p3 = (Microsoft.SmallBasic.Library.Primitive)"Преобразование символа " + (p1 + (Microsoft.SmallBasic.Library.Primitive)" в число");
                 p4 = (Microsoft.SmallBasic.Library.Primitive)"Ошибка!";
 
                 err();
@@ -664,7 +664,7 @@ internal sealed class _SmallBasicProgram
             todig();
             if (Microsoft.SmallBasic.Library.Primitive.ConvertToBoolean(ret > (Microsoft.SmallBasic.Library.Primitive)9d))
             {
-                p3 = (Microsoft.SmallBasic.Library.Primitive)"Преобразование символа " + (p1 + ((Microsoft.SmallBasic.Library.Primitive)" в число"));
+                p3 = (Microsoft.SmallBasic.Library.Primitive)"Преобразование символа " + (p1 + (Microsoft.SmallBasic.Library.Primitive)" в число");
                 p4 = (Microsoft.SmallBasic.Library.Primitive)"Ошибка!";
 
                 err();
@@ -864,12 +864,12 @@ internal sealed class _SmallBasicProgram
         p1 = Microsoft.SmallBasic.Library.Math.Round(p1);
         if (Microsoft.SmallBasic.Library.Primitive.ConvertToBoolean(p1 <= (Microsoft.SmallBasic.Library.Primitive)9d))
         {
-            per = per + ((Microsoft.SmallBasic.Library.Primitive)"  ");
+            per = per + (Microsoft.SmallBasic.Library.Primitive)"  ";
             per = Microsoft.SmallBasic.Library.Text.Append(per, p1);
         }
         else if (Microsoft.SmallBasic.Library.Primitive.ConvertToBoolean(Microsoft.SmallBasic.Library.Primitive.op_And(p1 > (Microsoft.SmallBasic.Library.Primitive)9d, p1 < (Microsoft.SmallBasic.Library.Primitive)100d)))
         {
-            per = per + ((Microsoft.SmallBasic.Library.Primitive)" ");
+            per = per + (Microsoft.SmallBasic.Library.Primitive)" ";
             per = Microsoft.SmallBasic.Library.Text.Append(per, p1);
         }
         else
