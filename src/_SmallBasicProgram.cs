@@ -193,156 +193,117 @@ internal sealed class _SmallBasicProgram
         progressy = Microsoft.SmallBasic.Library.TextWindow.CursorTop + (Microsoft.SmallBasic.Library.Primitive)1d;
         nnf = (Microsoft.SmallBasic.Library.Primitive)0d;
         opfl = (Microsoft.SmallBasic.Library.Primitive)1d;
+        // Each pass moves at most one file and then rescans the folder, because a move changes
+        // the file list and may create a new date subfolder that must show up in dirs. The
+        // loop ends on the first pass that moves nothing.
+        while (Microsoft.SmallBasic.Library.Primitive.ConvertToBoolean(opfl == (Microsoft.SmallBasic.Library.Primitive)1d))
         {
-            // Each pass moves at most one file and then rescans the folder, because a move changes
-            // the file list and may create a new date subfolder that must show up in dirs. The
-            // loop ends on the first pass that moves nothing.
-            while (Microsoft.SmallBasic.Library.Primitive.ConvertToBoolean(opfl == (Microsoft.SmallBasic.Library.Primitive)1d))
+            opfl = (Microsoft.SmallBasic.Library.Primitive)0d;
+            fils = Microsoft.SmallBasic.Library.File.GetFiles(path);
+            if (Microsoft.SmallBasic.Library.Primitive.ConvertToBoolean(fils == (Microsoft.SmallBasic.Library.Primitive)"FAILED"))
             {
-                opfl = (Microsoft.SmallBasic.Library.Primitive)0d;
-                fils = Microsoft.SmallBasic.Library.File.GetFiles(path);
-                if (Microsoft.SmallBasic.Library.Primitive.ConvertToBoolean(fils == (Microsoft.SmallBasic.Library.Primitive)"FAILED"))
+                p1 = path;
+                p3 = (Microsoft.SmallBasic.Library.Primitive)"Получение списка файлов";
+
+                p4 = (Microsoft.SmallBasic.Library.Primitive)"Ошибка";
+
+                err();
+            }
+            dirs = Microsoft.SmallBasic.Library.File.GetDirectories(path);
+            if (Microsoft.SmallBasic.Library.Primitive.ConvertToBoolean(dirs == (Microsoft.SmallBasic.Library.Primitive)"FAILED"))
+            {
+                p1 = path;
+                p3 = (Microsoft.SmallBasic.Library.Primitive)"Получение списка подпапок";
+
+                p4 = (Microsoft.SmallBasic.Library.Primitive)"Ошибка";
+
+                err();
+            }
+            fi = (Microsoft.SmallBasic.Library.Primitive)1d;
+            while (Microsoft.SmallBasic.Library.Primitive.ConvertToBoolean(fi <= Microsoft.SmallBasic.Library.Array.GetItemCount(fils)))
+            {
+                tfl = (Microsoft.SmallBasic.Library.Primitive)0d;
+                // GetFiles returns full paths; cutting off the folder prefix plus its trailing
+                // backslash leaves the bare file name, which the extension and date matchers
+                // need. Example: path "C:\Photos\" (10 chars) and "C:\Photos\IMG_20210508.jpg"
+                // give "IMG_20210508.jpg" from position 11.
+                fils = Microsoft.SmallBasic.Library.Primitive.SetArrayValue(Microsoft.SmallBasic.Library.Text.GetSubTextToEnd(Microsoft.SmallBasic.Library.Primitive.GetArrayValue(fils, fi), Microsoft.SmallBasic.Library.Text.GetLength(path) + 1d), fils, fi);
+                p1 = Microsoft.SmallBasic.Library.Primitive.GetArrayValue(fils, fi);
+                i = (Microsoft.SmallBasic.Library.Primitive)1d;
+                while (Microsoft.SmallBasic.Library.Primitive.ConvertToBoolean(i <= Microsoft.SmallBasic.Library.Array.GetItemCount(ext)))
                 {
-                    p1 = path;
-                    p3 = (Microsoft.SmallBasic.Library.Primitive)"Получение списка файлов";
+                    p2 = Microsoft.SmallBasic.Library.Primitive.GetArrayValue(ext, i);
 
-                    p4 = (Microsoft.SmallBasic.Library.Primitive)"Ошибка";
-
-                    err();
-                }
-                dirs = Microsoft.SmallBasic.Library.File.GetDirectories(path);
-                if (Microsoft.SmallBasic.Library.Primitive.ConvertToBoolean(dirs == (Microsoft.SmallBasic.Library.Primitive)"FAILED"))
-                {
-                    p1 = path;
-                    p3 = (Microsoft.SmallBasic.Library.Primitive)"Получение списка подпапок";
-
-                    p4 = (Microsoft.SmallBasic.Library.Primitive)"Ошибка";
-
-                    err();
-                }
-                fi = (Microsoft.SmallBasic.Library.Primitive)1d;
-                while (Microsoft.SmallBasic.Library.Primitive.ConvertToBoolean(fi <= Microsoft.SmallBasic.Library.Array.GetItemCount(fils)))
-                {
-                    tfl = (Microsoft.SmallBasic.Library.Primitive)0d;
-                    // GetFiles returns full paths; cutting off the folder prefix plus its trailing
-                    // backslash leaves the bare file name, which the extension and date matchers
-                    // need. Example: path "C:\Photos\" (10 chars) and "C:\Photos\IMG_20210508.jpg"
-                    // give "IMG_20210508.jpg" from position 11.
-                    fils = Microsoft.SmallBasic.Library.Primitive.SetArrayValue(Microsoft.SmallBasic.Library.Text.GetSubTextToEnd(Microsoft.SmallBasic.Library.Primitive.GetArrayValue(fils, fi), Microsoft.SmallBasic.Library.Text.GetLength(path) + 1d), fils, fi);
-                    p1 = Microsoft.SmallBasic.Library.Primitive.GetArrayValue(fils, fi);
-                    i = (Microsoft.SmallBasic.Library.Primitive)1d;
-                    while (Microsoft.SmallBasic.Library.Primitive.ConvertToBoolean(i <= Microsoft.SmallBasic.Library.Array.GetItemCount(ext)))
+                    extcomp();
+                    if (Microsoft.SmallBasic.Library.Primitive.ConvertToBoolean(ret == (Microsoft.SmallBasic.Library.Primitive)1d))
                     {
-                        p2 = Microsoft.SmallBasic.Library.Primitive.GetArrayValue(ext, i);
+                        tfl = (Microsoft.SmallBasic.Library.Primitive)1d;
+                        break;
+                    }
+                    i = i + (Microsoft.SmallBasic.Library.Primitive)1d;
+                }
+                // ret is reset to empty so that a file whose extension matched none leaves ret
+                // empty and is skipped by the ret check below. The empty string, not 0, is the
+                // "no date" value that fdate also uses.
+                ret = (Microsoft.SmallBasic.Library.Primitive)"";
+                if (Microsoft.SmallBasic.Library.Primitive.ConvertToBoolean(tfl == (Microsoft.SmallBasic.Library.Primitive)1d))
+                {
+                    di = (Microsoft.SmallBasic.Library.Primitive)1d;
+                    // Date formats are tried in settings-file order; the first one that yields
+                    // a date wins.
+                    while (Microsoft.SmallBasic.Library.Primitive.ConvertToBoolean(di <= Microsoft.SmallBasic.Library.Array.GetItemCount(dat)))
+                    {
+                        p2 = Microsoft.SmallBasic.Library.Primitive.GetArrayValue(dat, di);
 
-                        extcomp();
-                        if (Microsoft.SmallBasic.Library.Primitive.ConvertToBoolean(ret == (Microsoft.SmallBasic.Library.Primitive)1d))
+                        fdate();
+                        if (Microsoft.SmallBasic.Library.Primitive.ConvertToBoolean(ret == (Microsoft.SmallBasic.Library.Primitive)""))
                         {
-                            tfl = (Microsoft.SmallBasic.Library.Primitive)1d;
+                            // fdate overwrites p1 with intermediate values, so the bare file
+                            // name has to be restored before the next format is tried.
+                            p1 = Microsoft.SmallBasic.Library.Primitive.GetArrayValue(fils, fi);
+                        }
+                        else
+                        {
                             break;
                         }
-                        i = i + (Microsoft.SmallBasic.Library.Primitive)1d;
+                        di = di + (Microsoft.SmallBasic.Library.Primitive)1d;
                     }
-                    // ret is reset to empty so that a file whose extension matched none leaves ret
-                    // empty and is skipped by the ret check below. The empty string, not 0, is the
-                    // "no date" value that fdate also uses.
-                    ret = (Microsoft.SmallBasic.Library.Primitive)"";
-                    if (Microsoft.SmallBasic.Library.Primitive.ConvertToBoolean(tfl == (Microsoft.SmallBasic.Library.Primitive)1d))
+                }
+                // Here ret holds a "yyyymmdd" folder name, and is non-empty only when both an
+                // extension and a date format matched.
+                if (Microsoft.SmallBasic.Library.Primitive.ConvertToBoolean(ret != (Microsoft.SmallBasic.Library.Primitive)""))
+                {
+                    i = (Microsoft.SmallBasic.Library.Primitive)1d;
+                    while (Microsoft.SmallBasic.Library.Primitive.ConvertToBoolean(i <= Microsoft.SmallBasic.Library.Array.GetItemCount(dirs)))
                     {
-                        di = (Microsoft.SmallBasic.Library.Primitive)1d;
-                        // Date formats are tried in settings-file order; the first one that yields
-                        // a date wins.
-                        while (Microsoft.SmallBasic.Library.Primitive.ConvertToBoolean(di <= Microsoft.SmallBasic.Library.Array.GetItemCount(dat)))
+                        // Directory entries are full paths too; stripping the folder prefix
+                        // gives the bare subfolder name to compare with the derived date.
+                        if (Microsoft.SmallBasic.Library.Primitive.ConvertToBoolean(ret == Microsoft.SmallBasic.Library.Text.GetSubTextToEnd(Microsoft.SmallBasic.Library.Primitive.GetArrayValue(dirs, i), Microsoft.SmallBasic.Library.Text.GetLength(path) + 1d)))
                         {
-                            p2 = Microsoft.SmallBasic.Library.Primitive.GetArrayValue(dat, di);
+                            p1 = Microsoft.SmallBasic.Library.Primitive.GetArrayValue(fils, fi);
+                            p2 = Microsoft.SmallBasic.Library.Primitive.GetArrayValue(dirs, i);
 
-                            fdate();
-                            if (Microsoft.SmallBasic.Library.Primitive.ConvertToBoolean(ret == (Microsoft.SmallBasic.Library.Primitive)""))
+                            // A file with the same name already in the target folder stops the
+                            // program instead of being overwritten.
+                            filindir();
+                            if (Microsoft.SmallBasic.Library.Primitive.ConvertToBoolean(ret == (Microsoft.SmallBasic.Library.Primitive)1d))
                             {
-                                // fdate overwrites p1 with intermediate values, so the bare file
-                                // name has to be restored before the next format is tried.
-                                p1 = Microsoft.SmallBasic.Library.Primitive.GetArrayValue(fils, fi);
-                            }
-                            else
-                            {
-                                break;
-                            }
-                            di = di + (Microsoft.SmallBasic.Library.Primitive)1d;
-                        }
-                    }
-                    // Here ret holds a "yyyymmdd" folder name, and is non-empty only when both an
-                    // extension and a date format matched.
-                    if (Microsoft.SmallBasic.Library.Primitive.ConvertToBoolean(ret != (Microsoft.SmallBasic.Library.Primitive)""))
-                    {
-                        i = (Microsoft.SmallBasic.Library.Primitive)1d;
-                        while (Microsoft.SmallBasic.Library.Primitive.ConvertToBoolean(i <= Microsoft.SmallBasic.Library.Array.GetItemCount(dirs)))
-                        {
-                            // Directory entries are full paths too; stripping the folder prefix
-                            // gives the bare subfolder name to compare with the derived date.
-                            if (Microsoft.SmallBasic.Library.Primitive.ConvertToBoolean(ret == Microsoft.SmallBasic.Library.Text.GetSubTextToEnd(Microsoft.SmallBasic.Library.Primitive.GetArrayValue(dirs, i), Microsoft.SmallBasic.Library.Text.GetLength(path) + 1d)))
-                            {
-                                p1 = Microsoft.SmallBasic.Library.Primitive.GetArrayValue(fils, fi);
-                                p2 = Microsoft.SmallBasic.Library.Primitive.GetArrayValue(dirs, i);
-
-                                // A file with the same name already in the target folder stops the
-                                // program instead of being overwritten.
-                                filindir();
-                                if (Microsoft.SmallBasic.Library.Primitive.ConvertToBoolean(ret == (Microsoft.SmallBasic.Library.Primitive)1d))
-                                {
-                                    p4 = (Microsoft.SmallBasic.Library.Primitive)"Файл уже существует в папке назначения";
-                                    p1 = Microsoft.SmallBasic.Library.Primitive.GetArrayValue(dirs, i);
-                                    p2 = Microsoft.SmallBasic.Library.Primitive.GetArrayValue(fils, fi);
-                                    p3 = (Microsoft.SmallBasic.Library.Primitive)"Копирование файла";
-
-                                    err();
-                                }
-                                fnnn = Microsoft.SmallBasic.Library.Primitive.GetArrayValue(fils, fi);
-                                // The array slot is turned back into a full path for the move,
-                                // while fnnn keeps the bare name used to build the destination
-                                // path.
-                                fils = Microsoft.SmallBasic.Library.Primitive.SetArrayValue(path + Microsoft.SmallBasic.Library.Primitive.GetArrayValue(fils, fi), fils, fi);
-                                e = LitDev.LDFile.RenameFile(Microsoft.SmallBasic.Library.Primitive.GetArrayValue(fils, fi), Microsoft.SmallBasic.Library.Primitive.GetArrayValue(dirs, i) + ((Microsoft.SmallBasic.Library.Primitive)"\\" + fnnn));
-                                if (Microsoft.SmallBasic.Library.Primitive.ConvertToBoolean(e == (Microsoft.SmallBasic.Library.Primitive)"FAILED"))
-                                {
-                                    p1 = Microsoft.SmallBasic.Library.Primitive.GetArrayValue(dirs, i);
-                                    p2 = Microsoft.SmallBasic.Library.Primitive.GetArrayValue(fils, fi);
-                                    p3 = (Microsoft.SmallBasic.Library.Primitive)"Копирование файла";
-
-                                    p4 = (Microsoft.SmallBasic.Library.Primitive)"Ошибка";
-
-                                    err();
-                                }
-                                nnf = nnf + (Microsoft.SmallBasic.Library.Primitive)1d;
-                                // Marks that this pass changed the folder, which forces a rescan
-                                // in the outer loop.
-                                opfl = (Microsoft.SmallBasic.Library.Primitive)1d;
-                                p1 = (Microsoft.SmallBasic.Library.Primitive)100d * nnf / nfils;
-                                p2 = progressy;
-                                progressbar();
-                                break;
-                            }
-                            i = i + (Microsoft.SmallBasic.Library.Primitive)1d;
-                        }
-                        // opfl is still 0 only when no existing subfolder matched, so the date
-                        // folder is created first and the file is then moved into it.
-                        if (Microsoft.SmallBasic.Library.Primitive.ConvertToBoolean(opfl == (Microsoft.SmallBasic.Library.Primitive)0d))
-                        {
-                            e = Microsoft.SmallBasic.Library.File.CreateDirectory(path + ret);
-                            if (Microsoft.SmallBasic.Library.Primitive.ConvertToBoolean(e == (Microsoft.SmallBasic.Library.Primitive)"FAILED"))
-                            {
-                                p1 = path + ret;
-                                p3 = (Microsoft.SmallBasic.Library.Primitive)"Создание папки";
-
-                                p4 = (Microsoft.SmallBasic.Library.Primitive)"Ошибка";
+                                p4 = (Microsoft.SmallBasic.Library.Primitive)"Файл уже существует в папке назначения";
+                                p1 = Microsoft.SmallBasic.Library.Primitive.GetArrayValue(dirs, i);
+                                p2 = Microsoft.SmallBasic.Library.Primitive.GetArrayValue(fils, fi);
+                                p3 = (Microsoft.SmallBasic.Library.Primitive)"Копирование файла";
 
                                 err();
                             }
                             fnnn = Microsoft.SmallBasic.Library.Primitive.GetArrayValue(fils, fi);
+                            // The array slot is turned back into a full path for the move,
+                            // while fnnn keeps the bare name used to build the destination
+                            // path.
                             fils = Microsoft.SmallBasic.Library.Primitive.SetArrayValue(path + Microsoft.SmallBasic.Library.Primitive.GetArrayValue(fils, fi), fils, fi);
-                            e = LitDev.LDFile.RenameFile(Microsoft.SmallBasic.Library.Primitive.GetArrayValue(fils, fi), path + (ret + ((Microsoft.SmallBasic.Library.Primitive)"\\" + fnnn)));
+                            e = LitDev.LDFile.RenameFile(Microsoft.SmallBasic.Library.Primitive.GetArrayValue(fils, fi), Microsoft.SmallBasic.Library.Primitive.GetArrayValue(dirs, i) + ((Microsoft.SmallBasic.Library.Primitive)"\\" + fnnn));
                             if (Microsoft.SmallBasic.Library.Primitive.ConvertToBoolean(e == (Microsoft.SmallBasic.Library.Primitive)"FAILED"))
                             {
-                                p1 = path + ret;
+                                p1 = Microsoft.SmallBasic.Library.Primitive.GetArrayValue(dirs, i);
                                 p2 = Microsoft.SmallBasic.Library.Primitive.GetArrayValue(fils, fi);
                                 p3 = (Microsoft.SmallBasic.Library.Primitive)"Копирование файла";
 
@@ -351,22 +312,59 @@ internal sealed class _SmallBasicProgram
                                 err();
                             }
                             nnf = nnf + (Microsoft.SmallBasic.Library.Primitive)1d;
+                            // Marks that this pass changed the folder, which forces a rescan
+                            // in the outer loop.
                             opfl = (Microsoft.SmallBasic.Library.Primitive)1d;
-                            // Percent done is files moved over the file count taken before
-                            // processing. Example: 3 moved of 12 gives 25.
                             p1 = (Microsoft.SmallBasic.Library.Primitive)100d * nnf / nfils;
                             p2 = progressy;
                             progressbar();
+                            break;
                         }
+                        i = i + (Microsoft.SmallBasic.Library.Primitive)1d;
                     }
-                    if (Microsoft.SmallBasic.Library.Primitive.ConvertToBoolean(opfl == (Microsoft.SmallBasic.Library.Primitive)1d))
+                    // opfl is still 0 only when no existing subfolder matched, so the date
+                    // folder is created first and the file is then moved into it.
+                    if (Microsoft.SmallBasic.Library.Primitive.ConvertToBoolean(opfl == (Microsoft.SmallBasic.Library.Primitive)0d))
                     {
-                        // A file was moved, so the now-stale fils and dirs arrays must not be used
-                        // any further; break out and let the outer loop rescan.
-                        break;
+                        e = Microsoft.SmallBasic.Library.File.CreateDirectory(path + ret);
+                        if (Microsoft.SmallBasic.Library.Primitive.ConvertToBoolean(e == (Microsoft.SmallBasic.Library.Primitive)"FAILED"))
+                        {
+                            p1 = path + ret;
+                            p3 = (Microsoft.SmallBasic.Library.Primitive)"Создание папки";
+
+                            p4 = (Microsoft.SmallBasic.Library.Primitive)"Ошибка";
+
+                            err();
+                        }
+                        fnnn = Microsoft.SmallBasic.Library.Primitive.GetArrayValue(fils, fi);
+                        fils = Microsoft.SmallBasic.Library.Primitive.SetArrayValue(path + Microsoft.SmallBasic.Library.Primitive.GetArrayValue(fils, fi), fils, fi);
+                        e = LitDev.LDFile.RenameFile(Microsoft.SmallBasic.Library.Primitive.GetArrayValue(fils, fi), path + (ret + ((Microsoft.SmallBasic.Library.Primitive)"\\" + fnnn)));
+                        if (Microsoft.SmallBasic.Library.Primitive.ConvertToBoolean(e == (Microsoft.SmallBasic.Library.Primitive)"FAILED"))
+                        {
+                            p1 = path + ret;
+                            p2 = Microsoft.SmallBasic.Library.Primitive.GetArrayValue(fils, fi);
+                            p3 = (Microsoft.SmallBasic.Library.Primitive)"Копирование файла";
+
+                            p4 = (Microsoft.SmallBasic.Library.Primitive)"Ошибка";
+
+                            err();
+                        }
+                        nnf = nnf + (Microsoft.SmallBasic.Library.Primitive)1d;
+                        opfl = (Microsoft.SmallBasic.Library.Primitive)1d;
+                        // Percent done is files moved over the file count taken before
+                        // processing. Example: 3 moved of 12 gives 25.
+                        p1 = (Microsoft.SmallBasic.Library.Primitive)100d * nnf / nfils;
+                        p2 = progressy;
+                        progressbar();
                     }
-                    fi = fi + (Microsoft.SmallBasic.Library.Primitive)1d;
                 }
+                if (Microsoft.SmallBasic.Library.Primitive.ConvertToBoolean(opfl == (Microsoft.SmallBasic.Library.Primitive)1d))
+                {
+                    // A file was moved, so the now-stale fils and dirs arrays must not be used
+                    // any further; break out and let the outer loop rescan.
+                    break;
+                }
+                fi = fi + (Microsoft.SmallBasic.Library.Primitive)1d;
             }
         }
         p2 = progressy;
