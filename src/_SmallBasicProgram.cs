@@ -377,7 +377,7 @@ internal sealed class _SmallBasicProgram
         Microsoft.SmallBasic.Library.TextWindow.Pause();
         // Program.End stops execution here, so the two lines below are not reached on this path.
         Microsoft.SmallBasic.Library.Program.End();
-        
+
         Microsoft.SmallBasic.Library.TextWindow.PauseIfVisible();
         Microsoft.SmallBasic.Library.Internal.SmallBasicApplication.EndProgram();
     }
@@ -394,8 +394,9 @@ internal sealed class _SmallBasicProgram
         {
             p4 = Microsoft.SmallBasic.Library.File.LastError;
             if (Microsoft.SmallBasic.Library.Primitive.ConvertToBoolean(p4 == (Microsoft.SmallBasic.Library.Primitive)""))
+            {
                 return;
-
+            }
         }
         Microsoft.SmallBasic.Library.TextWindow.ForegroundColor = (Microsoft.SmallBasic.Library.Primitive)"darkred";
         Microsoft.SmallBasic.Library.TextWindow.WriteLine((Microsoft.SmallBasic.Library.Primitive)"*** " + p4 + (Microsoft.SmallBasic.Library.Primitive)" ***");
