@@ -266,8 +266,7 @@ namespace Microsoft.SmallBasic.Library
         {
             get
             {
-                string[] all = System.Environment.GetCommandLineArgs();
-                return all[1..];
+                return System.Environment.GetCommandLineArgs()[1..];
             }
         }
 
