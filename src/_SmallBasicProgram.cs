@@ -315,9 +315,6 @@ internal sealed class _SmallBasicProgram
                             // Marks that this pass changed the folder, which forces a rescan
                             // in the outer loop.
                             opfl = (Microsoft.SmallBasic.Library.Primitive)1d;
-                            p1 = (Microsoft.SmallBasic.Library.Primitive)100d * nnf / nfils;
-                            p2 = progressy;
-                            progressbar();
                             break;
                         }
                         i = i + (Microsoft.SmallBasic.Library.Primitive)1d;
@@ -351,15 +348,15 @@ internal sealed class _SmallBasicProgram
                         }
                         nnf = nnf + (Microsoft.SmallBasic.Library.Primitive)1d;
                         opfl = (Microsoft.SmallBasic.Library.Primitive)1d;
-                        // Percent done is files moved over the file count taken before
-                        // processing. Example: 3 moved of 12 gives 25.
-                        p1 = (Microsoft.SmallBasic.Library.Primitive)100d * nnf / nfils;
-                        p2 = progressy;
-                        progressbar();
                     }
                 }
                 if (Microsoft.SmallBasic.Library.Primitive.ConvertToBoolean(opfl == (Microsoft.SmallBasic.Library.Primitive)1d))
                 {
+                    // Percent done is files moved over the file count taken before
+                    // processing. Example: 3 moved of 12 gives 25.
+                    p1 = (Microsoft.SmallBasic.Library.Primitive)100d * nnf / nfils;
+                    p2 = progressy;
+                    progressbar();
                     // A file was moved, so the now-stale fils and dirs arrays must not be used
                     // any further; break out and let the outer loop rescan.
                     break;
